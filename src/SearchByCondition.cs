@@ -1,0 +1,4 @@
+/// <summary>
+/// The test AntWorld.GetNearest applies to each registered ant.
+/// </summary>
+public delegate bool SearchByCondition(AntEntity ant);
