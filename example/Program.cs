@@ -77,6 +77,7 @@ public static class Program
             + $" alive={ants.Length} hidden={(conditions.ishide ? "yes" : "no")} {(day.isDay ? "day" : "night")}"
             + $" timer={Text("TimerText")} counter=\"{Text("CountText")}\" screens={(screens == "" ? "-" : screens)}"
             + " | " + string.Join(" ", ants.Where(a => a != ant).Select(a => a.name + (Vector2)a.Head.position + "+" + Carried(a)))
+            + $" | bird={Position<Bird>()} frog={Position<Frog>()}"
             + " | items:" + string.Concat(UnityEngine.Object.FindObjectsOfType<GrabItem>().Select(i => " " + (Vector2)i.transform.position));
     }
 
@@ -85,6 +86,8 @@ public static class Program
         GrabItem item = ant == null ? null : ant.GetComponent<AntGrabItem>().CurrentItem;
         return item == null ? "-" : item.name;
     }
+
+    private static Vector2 Position<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().First().transform.position;
 
     private static string Text(string name) =>
         UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().FirstOrDefault(t => t.name == name)?.text ?? "";
