@@ -52,10 +52,11 @@ public class AntAI : MonoBehaviour
             {
                 _currentBehavior.Stop();
             }
+
+            _currentBehavior = null;
         }
 
-        // Behaviors need a priority above 0 to be chosen; if none qualify, the previous reference
-        // is kept.
+        // Behaviors need a priority above 0 to be chosen; if none qualify, none is begun.
         int p = 0;
 
         for (int i = 0; i < _behaviors.Length; i++)

@@ -70,6 +70,7 @@ public class AntGrabItem : MonoBehaviour
             Drop();
         }
 
+        item.Grab();
         CurrentItem = item;
         grab?.Invoke();
     }

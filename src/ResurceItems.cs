@@ -52,7 +52,7 @@ public class ResurceItems : MonoBehaviour, IGrabItemProvider
     /// </summary>
     public GrabItem GetItem()
     {
-        if(_curentValue < 0)
+        if(_curentValue <= 0)
         {
             Destroy(gameObject);
             return null;
