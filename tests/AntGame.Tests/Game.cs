@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -33,6 +34,14 @@ public static class Game
 
     public static T Find<T>(string name) where T : Component =>
         Object.FindObjectsOfType<T>().Single(c => c.name == name);
+
+    public static AntEntity Ant(string name) => Find<AntEntity>(name);
+
+    public static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
+    public static void Call(object target, string name) =>
+        target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
 
     public static GameObject Obj(string name) => Object.FindObjectsOfType<Transform>().Single(t => t.name == name).gameObject;
 }
