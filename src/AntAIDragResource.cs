@@ -206,6 +206,7 @@ public class AntAIDragResource : MonoBehaviour, IAntBehavior
         Debug.Log("Stop " + name);
         Priority = -1;
         IsActive = false;
+        _statesTarget = States.None;
         _grabItem.Drop();
 
         StopAllCoroutines();

@@ -21,6 +21,8 @@ public class AntEntity : MonoBehaviour
     public bool IsFollowMe;
     public bool IsOnGraund;
 
+    private bool _isDead;
+
     private void OnEnable()
     {
         AntWorld.AddAnt(this);
@@ -38,10 +40,15 @@ public class AntEntity : MonoBehaviour
 
     /// <summary>
     /// Both death callbacks run before the object is destroyed, so listeners can still read Head
-    /// and other fields.
+    /// and other fields. Only the first call counts, though Destroy leaves the ant until the
+    /// frame's end.
     /// </summary>
     public void Deat()
     {
+        if (_isDead)
+            return;
+        _isDead = true;
+
         deat?.Invoke();
         DeatAction?.Invoke();
         blood.transform.position = Head.position;

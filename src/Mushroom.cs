@@ -70,8 +70,8 @@ public class Mushroom : MonoBehaviour
             {
                 AntConditions conditions = GetPlayerConditions(player);
                 // An ant that is already hidden, for example by another mushroom, is not claimed.
-                // If several ants qualify, the last one checked is remembered.
-                if (conditions != null && !conditions.ishide)
+                // While one ant is remembered, no other is claimed.
+                if (conditions != null && !conditions.ishide && hiddenPlayer == null)
                 {
                     HidePlayer(player, conditions);
                 }

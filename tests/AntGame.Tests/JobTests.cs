@@ -70,6 +70,10 @@ public class JobTests
         Game.Hold(1, KeyCode.Q);
         AntEntity ant1 = Game.Ant("Ant1");
         Assert.True(ant1.GetComponent<AntAIDragResource>().IsActive);
+        Game.Hold(1);
+        Game.Hold(1, KeyCode.Q);
+        Assert.True(ant1.GetComponent<AntAIDragResource>().IsActive);
+        Assert.Null(AntAIDragResource.TaskGrab);
 
         Game.Hold(200);
         GrabItem item = Assert.Single(Object.FindObjectsOfType<GrabItem>());
@@ -120,12 +124,15 @@ public class JobTests
     {
         Game.Load();
         AntEntity leader = Game.Ant("Leader");
+        int deaths = 0;
+        leader.DeatAction += () => deaths++;
         Game.Hold(1);
         leader.Head.position = new Vector3(6.75f, 5, 0);
         Game.Hold(3);
         Assert.False(leader == null);
         Game.Hold(10);
         Assert.True(leader == null);
+        Assert.Equal(1, deaths);
     }
 
     [Fact]
@@ -174,6 +181,13 @@ public class JobTests
         leader.Head.position = new Vector3(3.8f, 5, 0);
         Game.Hold(1);
         Assert.False(player.ishide);
+
+        AntConditions second = Object.Instantiate(player.gameObject).GetComponent<AntConditions>();
+        leader.Head.position = new Vector3(3, 5, 0);
+        Game.Hold(25);
+        leader.Head.position = new Vector3(3.8f, 5, 0);
+        Game.Hold(1);
+        Assert.False(player.ishide || second.ishide);
     }
 
     [Fact]
