@@ -69,6 +69,9 @@ public class AntControlSwitch : MonoBehaviour
 
     private void OnDisable()
     {
-        CurrentAnt.DeatAction = null;
+        if (CurrentAnt != null)
+        {
+            CurrentAnt.DeatAction = null;
+        }
     }
 }

@@ -11,8 +11,8 @@ public class AntGrabItem : MonoBehaviour
     [SerializeField] private float radius;
     [SerializeField] private Transform inventoryContant;
     [SerializeField] private LayerMask layer;
-    [SerializeField] private UnityAction grab;
-    [SerializeField] private UnityAction drop;
+    [SerializeField] private UnityEvent grab;
+    [SerializeField] private UnityEvent drop;
 
     public GrabItem CurrentItem;
 
@@ -66,7 +66,6 @@ public class AntGrabItem : MonoBehaviour
         // point.
         if (CurrentItem != null)
         {
-            CurrentItem.Dorp();
             Drop();
         }
 

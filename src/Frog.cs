@@ -115,7 +115,8 @@ public class Frog : MonoBehaviour
                 detectedPlayer = player;
                 detectedAntEntity = player.Ant;
                 playerDetected = true;
-                detectionTimer = waitAfterDetection;
+                // Kept above zero so that a zero wait still starts the countdown and the kill.
+                detectionTimer = Mathf.Max(waitAfterDetection, Mathf.Epsilon);
                 
                 // Останавливаем движение лягушки
                 StopAllCoroutines();

@@ -6,8 +6,8 @@ using UnityEngine.Events;
 /// </summary>
 public class GrabItem : MonoBehaviour
 {
-    [SerializeField] private UnityAction grab;
-    [SerializeField] private UnityAction drop;
+    [SerializeField] private UnityEvent grab;
+    [SerializeField] private UnityEvent drop;
 
     private Transform _content;
     private Collider2D _collider;
