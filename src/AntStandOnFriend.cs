@@ -7,12 +7,12 @@ using UnityEngine;
 /// </summary>
 public class AntStandOnFriend : MonoBehaviour
 {
-    private AntEntityProvider _entity;
+    private AntEntityProvider _provider;
     private bool _buffer;
 
     private void Awake()
     {
-        this.TryGetComponent(out _entity);
+        this.TryGetComponent(out _provider);
     }
 
     private void OnTriggerStay2D(Collider2D collision)
@@ -24,7 +24,7 @@ public class AntStandOnFriend : MonoBehaviour
         }
 
         Debug.Log("Enter " + name);
-        _entity.Entity.IsOnGraund = true;
+        _provider.Entity.IsOnGraund = true;
         _buffer = true;
     }
 
@@ -52,7 +52,7 @@ public class AntStandOnFriend : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         if (!_buffer)
         {
-            _entity.Entity.IsOnGraund = false;
+            _provider.Entity.IsOnGraund = false;
         }
     }
 }
